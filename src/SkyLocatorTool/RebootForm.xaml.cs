@@ -1,0 +1,139 @@
+using System;
+using System.Web.Script.Serialization;
+using System.Windows;
+using System.Windows.Input;
+using WinForms = System.Windows.Forms;
+
+namespace SkyLocatorTool
+{
+    /// <summary>
+    /// Interaction logic for RebootForm.xaml
+    /// </summary>
+    public partial class RebootForm : Window
+    {
+        private DiscoveryServer server;
+        private Device device;
+        private bool rform;
+        public RebootForm(DiscoveryServer server, Device dev, bool v)
+        {
+            InitializeComponent();
+            this.server = server;
+            this.device = dev;
+            this.rform = v;
+
+        }
+        //Start RebootForm Code        
+
+        public void OnClickReboot(object sender, EventArgs e)
+        {
+            // Nothing is read or sent unless the user confirms; choosing No leaves the dialog open
+            // with its fields unchanged.
+            WinForms.DialogResult r = WinForms.MessageBox.Show("Reboot "+device.Address, "Reboot", WinForms.MessageBoxButtons.YesNo, WinForms.MessageBoxIcon.Question);
+
+            if (r == WinForms.DialogResult.Yes)
+            {
+                string pass =passwd.Text.Trim();
+                int plen = pass.Length;
+                string name = usrname.Text.Trim();
+                int nlen = name.Length;
+
+                // Both values are trimmed first, so whitespace-only input counts as empty. This
+                // matches the IsNullOrWhiteSpace rule that enables Apply, so the warning is a
+                // second guard.
+                if (plen != 0 && nlen != 0)
+                {
+
+                    UserAuth loginData = new UserAuth();
+                    loginData.UserName = name;
+                    loginData.Password = pass;
+                    loginData.ErrorCode = "";
+                    BasePacket authPacket = new BasePacket();
+                    authPacket.Auth = loginData;
+                    JavaScriptSerializer ser = new JavaScriptSerializer();
+                    // The credentials travel as the JSON form of BasePacket, with Auth as the only
+                    // property this code sets.
+                    String serJsoin = ser.Serialize(authPacket);
+                    // The reboot operation goes out as a set request, with the payload sent as
+                    // JSON text.
+                    DiscoveryPacket request = DiscoveryPacketAdapter.CreateSetRequest((int)DiscoveryPacket.OPERATION.OP_REBOOT, (int)DiscoveryPayload.DiscoveryType.DiscoveryositionType);
+                    // The device's own DSession is copied onto the request so the request carries
+                    // the session this device was found with.
+                    request.setDSession(device.DSession);
+                    request.setPayload(serJsoin);
+                    // The request goes only to this device's address, not to the whole network.
+                    server.SendUnicast(device.Address, request);
+                }
+                else { WinForms.MessageBox.Show("Please provide valid data","Warning", WinForms.MessageBoxButtons.OK, WinForms.MessageBoxIcon.Stop); }
+               
+
+            }
+        }
+
+
+        //End RebootForm Code
+
+
+        private void DraggableArea_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
+        {
+            // DragMove throws unless the left button is down, so the state is checked before
+            // calling it.
+            if (e.LeftButton == MouseButtonState.Pressed)
+            {
+                this.DragMove();
+            }
+        }
+        private void UserName_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
+        {
+            UpdateApplyButtonAndBorderBackground();
+        }
+
+        private void Password_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
+        {
+            UpdateApplyButtonAndBorderBackground();
+        }
+
+        private void UpdateApplyButtonAndBorderBackground()
+        {
+            bool hitApply;
+            // Apply is usable only when both fields hold non-whitespace text. For example, "admin"
+            // with "   " keeps it grey and disabled.
+            if (!string.IsNullOrWhiteSpace(usrname.Text) && !string.IsNullOrWhiteSpace(passwd.Text))
+            {
+                ApplyBorder.Background = new System.Windows.Media.SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#FF8ACDFF"));
+                ApplyButton.Background = new System.Windows.Media.SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#FF8ACDFF"));
+                hitApply = true;
+            }
+            else
+            {
+                ApplyBorder.Background = new System.Windows.Media.SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#D7DADB"));
+                ApplyButton.Background = new System.Windows.Media.SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#D7DADB"));
+                hitApply = false;
+            }
+            // The XAML starts Apply disabled, so OnClickReboot can run only after both fields pass
+            // this check.
+            ApplyButton.IsEnabled = hitApply;
+        }
+        private void CloseButtonClick(object sender, RoutedEventArgs e)
+        {
+           this.Close();
+        }
+
+        private void CloseButton_MouseEnter(object sender, RoutedEventArgs e)
+        {
+            // The pattern match skips senders that are not buttons instead of throwing a cast
+            // error.
+            if (sender is System.Windows.Controls.Button button)
+            {
+                button.Background = System.Windows.Media.Brushes.Red;
+            }
+        }
+
+        private void CloseButton_MouseLeave(object sender, RoutedEventArgs e)
+        {
+            if (sender is System.Windows.Controls.Button button)
+            {
+                button.Background = System.Windows.Media.Brushes.Transparent;
+            }
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace SkyLocatorTool
+{
+    class ValidateVO
+    {
+        public string Validate
+        {
+            get;
+            set;
+        }
+        public string ReqNum
+        {
+            get;
+            set;
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace system
+{
+    internal class Drawing
+    {
+    }
+}
