@@ -258,13 +258,12 @@ namespace SkyLocatorTool
         }
 
         /// <summary>
-        /// The parameter is reused as the out variable, so an unknown code returns null rather than
-        /// the code itself. ShowError then stays silent, but ShowSuccess does not check for null.
+        /// A code that the table has no message for is shown as the code itself.
         /// </summary>
         private string GetErrorMessage(string errorCode)
         {
-            this.errorCodes.TryGetValue(errorCode, out errorCode);
-            return errorCode;
+            string message;
+            return this.errorCodes.TryGetValue(errorCode, out message) ? message : errorCode;
         }
 
         /// <summary>

@@ -27,8 +27,9 @@ namespace SkyLocatorTool
         public void OnClickReboot(object sender, EventArgs e)
         {
             // Nothing is read or sent unless the user confirms; choosing No leaves the dialog open
-            // with its fields unchanged.
-            WinForms.DialogResult r = WinForms.MessageBox.Show("Reboot "+device.Address, "Reboot", WinForms.MessageBoxButtons.YesNo, WinForms.MessageBoxIcon.Question);
+            // with its fields unchanged. In reset mode (rform) the device is reset, not rebooted.
+            string action = rform ? "Reset" : "Reboot";
+            WinForms.DialogResult r = WinForms.MessageBox.Show(action + " " + device.Address, action, WinForms.MessageBoxButtons.YesNo, WinForms.MessageBoxIcon.Question);
 
             if (r == WinForms.DialogResult.Yes)
             {
@@ -49,13 +50,20 @@ namespace SkyLocatorTool
                     loginData.ErrorCode = "";
                     BasePacket authPacket = new BasePacket();
                     authPacket.Auth = loginData;
+                    if (rform)
+                    {
+                        ValidateVO validateVO = new ValidateVO();
+                        validateVO.Validate = "";
+                        validateVO.ReqNum = "1";
+                        authPacket.ConfigData = validateVO;
+                    }
                     JavaScriptSerializer ser = new JavaScriptSerializer();
-                    // The credentials travel as the JSON form of BasePacket, with Auth as the only
-                    // property this code sets.
+                    // The credentials travel as the JSON form of BasePacket: Auth, and in reset
+                    // mode the first reset step as ConfigData.
                     String serJsoin = ser.Serialize(authPacket);
-                    // The reboot operation goes out as a set request, with the payload sent as
-                    // JSON text.
-                    DiscoveryPacket request = DiscoveryPacketAdapter.CreateSetRequest((int)DiscoveryPacket.OPERATION.OP_REBOOT, (int)DiscoveryPayload.DiscoveryType.DiscoveryositionType);
+                    // A reboot goes out as OP_REBOOT, a reset as the set request of type 3, with
+                    // the payload sent as JSON text.
+                    DiscoveryPacket request = rform ? DiscoveryPacketAdapter.CreateSetRequest(2, 3) : DiscoveryPacketAdapter.CreateSetRequest((int)DiscoveryPacket.OPERATION.OP_REBOOT, (int)DiscoveryPayload.DiscoveryType.DiscoveryositionType);
                     // The device's own DSession is copied onto the request so the request carries
                     // the session this device was found with.
                     request.setDSession(device.DSession);

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace SkyLocatorTool
+{
+    public partial class App : Application
+    {
+    }
+}

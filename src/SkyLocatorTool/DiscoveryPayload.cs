@@ -1,0 +1,10 @@
+namespace SkyLocatorTool
+{
+    public class DiscoveryPayload
+    {
+        public enum DiscoveryType
+        {
+            DiscoveryositionType = 1
+        }
+    }
+}
