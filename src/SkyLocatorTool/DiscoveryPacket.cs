@@ -51,7 +51,7 @@ namespace SkyLocatorTool
 
         public void setDSession(byte[] dsession)
         {
-            dSession = dsession ?? new byte[0];
+            dSession = dsession;
         }
 
         public byte[] getDSession()
