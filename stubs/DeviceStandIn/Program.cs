@@ -1,5 +1,5 @@
 // Stand-in for the radio devices that SkyLocatorTool manages, for trying the tool without one.
-// It is not a device: one UDP socket answers the requests of shared/PROTOCOL.md for each device
+// It is not a device: one UDP socket answers the tool's requests for each device
 // listed in a JSON file, through the tool's own protocol classes.
 using System;
 using System.Collections.Generic;

@@ -11,8 +11,8 @@ using Xunit;
 namespace SkyLocatorTool.Tests
 {
     /// <summary>
-    /// A device's side of the protocol on loopback: reads requests byte by byte as PROTOCOL.md lays
-    /// them out, and answers them.
+    /// A device's side of the protocol on loopback: reads requests byte by byte as DiscoveryPacket
+    /// lays them out, and answers them.
     /// </summary>
     class DevicePeer : IDisposable
     {
