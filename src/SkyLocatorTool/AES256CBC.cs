@@ -18,7 +18,7 @@ namespace SkyLocatorTool
         {
             byte[] iv = new byte[AES_IV_SZ];
             byte[] key = new byte[AES_KEYLEN];
-            byte[] data00 = new byte[64];
+            byte[] data00 = new byte[AES_IV_SZ + Encoding.UTF8.GetByteCount(password) + SALT_SIZE];
             int data_len = 0;
             byte[] saved_digest = new byte[64];
             int key_left = AES_KEYLEN;
@@ -87,6 +87,7 @@ namespace SkyLocatorTool
                     }
                 }
             } while (key_left != 0 || iv_left != 0);
+            md5.Dispose();
 
             return Tuple.Create(iv, key);
         }
@@ -113,6 +114,8 @@ namespace SkyLocatorTool
             // * Unique key and iv
             // * Requires padding of data to become a multiple of 128 bits (16 bytes)
             ICryptoTransform encryptorTransform = encryptor.CreateEncryptor(encryptor.Key, encryptor.IV);
+            using (encryptor)
+            using (encryptorTransform)
             using (MemoryStream msEncrypt = new MemoryStream())
             {
                 using (CryptoStream csEncrypt =
@@ -180,12 +183,19 @@ namespace SkyLocatorTool
             ICryptoTransform decryptorTransform = decryptor.CreateDecryptor(decryptor.Key, decryptor.IV);
 
             int dataOffset = AES_IV_SZ;
+            using (decryptor)
+            using (decryptorTransform)
             using (MemoryStream ms2 = new MemoryStream(encryptedData, dataOffset, encryptedData.Length - dataOffset))
             {
                 using (CryptoStream decryptedCryptoStream2 = new CryptoStream(ms2, decryptorTransform, CryptoStreamMode.Read))
                 {
                     byte[] bufTest = new byte[encryptedData.Length];
-                    int decryptTestBytes = decryptedCryptoStream2.Read(bufTest, 0, bufTest.Length);
+                    int decryptTestBytes = 0;
+                    int readBytes;
+                    while ((readBytes = decryptedCryptoStream2.Read(bufTest, decryptTestBytes, bufTest.Length - decryptTestBytes)) > 0)
+                    {
+                        decryptTestBytes += readBytes;
+                    }
 
                     byte[] bufOrg = new byte[decryptTestBytes];
                     Array.Copy(bufTest, 0, bufOrg, 0, decryptTestBytes);

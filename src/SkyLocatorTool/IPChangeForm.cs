@@ -267,7 +267,7 @@ namespace SkyLocatorTool
             this.sysName.TabIndex = 6;
             this.sysName.Paint += (sender, e) =>
             {
-                ControlPaint.DrawBorder(e.Graphics, this.ClientRectangle, Color.Gray, ButtonBorderStyle.Solid);
+                ControlPaint.DrawBorder(e.Graphics, ((Control)sender).ClientRectangle, Color.Gray, ButtonBorderStyle.Solid);
             };
             // 
             // labelIPAddress
@@ -291,7 +291,7 @@ namespace SkyLocatorTool
             this.ipAddress.TabIndex = 8;
             this.ipAddress.Paint += (sender, e) =>
             {
-                ControlPaint.DrawBorder(e.Graphics, this.ClientRectangle, Color.Gray, ButtonBorderStyle.Solid);
+                ControlPaint.DrawBorder(e.Graphics, ((Control)sender).ClientRectangle, Color.Gray, ButtonBorderStyle.Solid);
             };
             // 
             // labelMask
@@ -315,7 +315,7 @@ namespace SkyLocatorTool
             this.mask.TabIndex = 9;
             this.mask.Paint += (sender, e) =>
             {
-                ControlPaint.DrawBorder(e.Graphics, this.ClientRectangle, Color.Gray, ButtonBorderStyle.Solid);
+                ControlPaint.DrawBorder(e.Graphics, ((Control)sender).ClientRectangle, Color.Gray, ButtonBorderStyle.Solid);
             };
             // 
             // gatewaylabel
@@ -339,7 +339,7 @@ namespace SkyLocatorTool
             this.gateway.TabIndex = 11;
             this.gateway.Paint += (sender, e) =>
             {
-                ControlPaint.DrawBorder(e.Graphics, this.ClientRectangle, Color.Gray, ButtonBorderStyle.Solid);
+                ControlPaint.DrawBorder(e.Graphics, ((Control)sender).ClientRectangle, Color.Gray, ButtonBorderStyle.Solid);
             };
             //
             // authsubTitle
@@ -374,7 +374,7 @@ namespace SkyLocatorTool
             this.userName.TabIndex = 14;
             this.userName.Paint += (sender, e) =>
             {
-                ControlPaint.DrawBorder(e.Graphics, this.ClientRectangle, Color.Gray, ButtonBorderStyle.Solid);
+                ControlPaint.DrawBorder(e.Graphics, ((Control)sender).ClientRectangle, Color.Gray, ButtonBorderStyle.Solid);
             };
             //
             // labelPassWord
@@ -396,9 +396,10 @@ namespace SkyLocatorTool
             this.password.Name = "password";
             this.password.Size = new System.Drawing.Size(184, 24);
             this.password.TabIndex = 16;
+            this.password.UseSystemPasswordChar = true;
             this.password.Paint += (sender, e) =>
             {
-                ControlPaint.DrawBorder(e.Graphics, this.ClientRectangle, Color.Gray, ButtonBorderStyle.Solid);
+                ControlPaint.DrawBorder(e.Graphics, ((Control)sender).ClientRectangle, Color.Gray, ButtonBorderStyle.Solid);
             };
             // 
             // apply
@@ -418,7 +419,7 @@ namespace SkyLocatorTool
             this.apply.FlatStyle = FlatStyle.Flat;
             this.apply.Paint += (sender, e) =>
             {
-                ControlPaint.DrawBorder(e.Graphics, this.ClientRectangle, Color.Gray, ButtonBorderStyle.Solid);
+                ControlPaint.DrawBorder(e.Graphics, ((Control)sender).ClientRectangle, Color.Gray, ButtonBorderStyle.Solid);
             };
             // 
             // cancel
@@ -437,7 +438,7 @@ namespace SkyLocatorTool
             this.cancel.FlatStyle = FlatStyle.Flat;
             this.cancel.Paint += (sender, e) =>
             {
-                ControlPaint.DrawBorder(e.Graphics, this.ClientRectangle, Color.Gray, ButtonBorderStyle.Solid);
+                ControlPaint.DrawBorder(e.Graphics, ((Control)sender).ClientRectangle, Color.Gray, ButtonBorderStyle.Solid);
             };
             //
             // IPChangeForm

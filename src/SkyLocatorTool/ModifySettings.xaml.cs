@@ -94,14 +94,14 @@ namespace SkyLocatorTool
             UpdateApplyButtonAndBorderBackground();
         }
 
-        private void Password_TextChanged(object sender, TextChangedEventArgs e)
+        private void Password_TextChanged(object sender, RoutedEventArgs e)
         {
             UpdateApplyButtonAndBorderBackground();
         }
 
         private void UpdateApplyButtonAndBorderBackground()
         {
-            bool userNameAndPasswordIsNotEmpty = !string.IsNullOrWhiteSpace(userName.Text) && !string.IsNullOrWhiteSpace(password.Text);
+            bool userNameAndPasswordIsNotEmpty = !string.IsNullOrWhiteSpace(userName.Text) && !string.IsNullOrWhiteSpace(password.Password);
             ApplyBorder.Background = userNameAndPasswordIsNotEmpty ? new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FF8ACDFF")) : new SolidColorBrush((Color)ColorConverter.ConvertFromString("#D7DADB"));
             ApplyBorder.BorderBrush = userNameAndPasswordIsNotEmpty ? new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FF8ACDFF")) : new SolidColorBrush((Color)ColorConverter.ConvertFromString("#D7DADB"));
             ApplyButton.Background = userNameAndPasswordIsNotEmpty ? new SolidColorBrush((Color)ColorConverter.ConvertFromString("#FF8ACDFF")) : new SolidColorBrush((Color)ColorConverter.ConvertFromString("#D7DADB"));
@@ -110,7 +110,7 @@ namespace SkyLocatorTool
 
         private void OnClickApply(object sender, System.EventArgs e)
         {
-            string strPassword = password.Text.Trim();
+            string strPassword = password.Password.Trim();
             int passwordLen = strPassword.Length;
             string strUsername = userName.Text.Trim();
             int userNameLen = strUsername.Length;

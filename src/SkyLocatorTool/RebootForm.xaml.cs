@@ -33,7 +33,7 @@ namespace SkyLocatorTool
 
             if (r == WinForms.DialogResult.Yes)
             {
-                string pass =passwd.Text.Trim();
+                string pass =passwd.Password.Trim();
                 int plen = pass.Length;
                 string name = usrname.Text.Trim();
                 int nlen = name.Length;
@@ -95,7 +95,7 @@ namespace SkyLocatorTool
             UpdateApplyButtonAndBorderBackground();
         }
 
-        private void Password_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e)
+        private void Password_TextChanged(object sender, RoutedEventArgs e)
         {
             UpdateApplyButtonAndBorderBackground();
         }
@@ -105,7 +105,7 @@ namespace SkyLocatorTool
             bool hitApply;
             // Apply is usable only when both fields hold non-whitespace text. For example, "admin"
             // with "   " keeps it grey and disabled.
-            if (!string.IsNullOrWhiteSpace(usrname.Text) && !string.IsNullOrWhiteSpace(passwd.Text))
+            if (!string.IsNullOrWhiteSpace(usrname.Text) && !string.IsNullOrWhiteSpace(passwd.Password))
             {
                 ApplyBorder.Background = new System.Windows.Media.SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#FF8ACDFF"));
                 ApplyButton.Background = new System.Windows.Media.SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#FF8ACDFF"));

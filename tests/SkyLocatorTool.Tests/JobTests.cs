@@ -69,6 +69,10 @@ namespace SkyLocatorTool.Tests
                 Assert.Equal("secret", request.Part("Auth")["Password"]);
                 Assert.Equal("127.0.0.9", request.Part("ConfigData")["NewAddress"]);
             }
+            using (IPChangeForm form = new IPChangeForm())
+            {
+                Assert.NotEqual('\0', ((System.Windows.Forms.TextBox)form.Controls["password"]).PasswordChar);
+            }
         }
 
         [Fact]

@@ -13,6 +13,8 @@ namespace SkyLocatorTool.Tests
             byte[] encrypted = AES256CBC.Encrypt(plain, AES256CBC.KWN_PASSWORD);
             Assert.Equal("Salted__", Encoding.ASCII.GetString(encrypted, 0, 8));
             Assert.Equal(plain, AES256CBC.Decrypt(encrypted, AES256CBC.KWN_PASSWORD));
+            string longPassword = new string('p', 41);
+            Assert.Equal(plain, AES256CBC.Decrypt(AES256CBC.Encrypt(plain, longPassword), longPassword));
 
             encrypted[0] = (byte)'X';
             Assert.Null(AES256CBC.Decrypt(encrypted, AES256CBC.KWN_PASSWORD));
