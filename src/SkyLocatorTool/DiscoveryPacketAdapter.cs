@@ -10,7 +10,7 @@ namespace SkyLocatorTool
     {
         public static DiscoveryPacket CreateDiscoverRequest()
         {
-            return new DiscoveryPacket((int)DiscoveryPacket.OPERATION.OP_DISCOVER, (int)DiscoveryPayload.DiscoveryType.DiscoveryositionType);
+            return new DiscoveryPacket((int)DiscoveryPacket.OPERATION.OP_DISCOVER, (int)DiscoveryPayload.DiscoveryType.Discovery);
         }
 
         public static DiscoveryPacket CreateSetRequest(int operation, int type)

@@ -4,7 +4,7 @@ namespace SkyLocatorTool
     {
         public enum DiscoveryType
         {
-            DiscoveryositionType = 1
+            Discovery = 1
         }
     }
 }

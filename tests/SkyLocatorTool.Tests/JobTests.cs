@@ -83,7 +83,7 @@ namespace SkyLocatorTool.Tests
                 DiscoveryServer server = peer.StartServer(new BlockingCollection<BasePacket>());
                 // As RebootForm.OnClickReboot builds it in reboot mode.
                 BasePacket body = new BasePacket { Auth = new UserAuth { UserName = "admin", Password = "secret", ErrorCode = "" } };
-                DiscoveryPacket packet = DiscoveryPacketAdapter.CreateSetRequest((int)DiscoveryPacket.OPERATION.OP_REBOOT, (int)DiscoveryPayload.DiscoveryType.DiscoveryositionType);
+                DiscoveryPacket packet = DiscoveryPacketAdapter.CreateSetRequest((int)DiscoveryPacket.OPERATION.OP_REBOOT, (int)DiscoveryPayload.DiscoveryType.Discovery);
                 packet.setDSession(new byte[] { 7, 8 });
                 packet.setPayload(DevicePeer.Json.Serialize(body));
                 server.SendUnicast("127.0.0.2", packet);
