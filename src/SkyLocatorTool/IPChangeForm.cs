@@ -129,7 +129,7 @@ namespace SkyLocatorTool
                     basePacket.ConfigData = ipChange;
                     JavaScriptSerializer jSerializer = new JavaScriptSerializer();
                     string jsonString = jSerializer.Serialize(basePacket);
-                    DiscoveryPacket packet = DiscoveryPacketAdapter.CreateSetRequest(2, 2);
+                    DiscoveryPacket packet = DiscoveryPacketAdapter.CreateSetRequest((int)DiscoveryPacket.OPERATION.OP_SET, 2);
                     packet.setPayload(jsonString);
                     packet.setDSession(dev.DSession);
                     server.SendUnicast(dev.Address, packet);

@@ -377,7 +377,7 @@ namespace SkyLocatorTool
                 {
                     byte[] payLoad = new byte[0];
 
-                    DiscoveryPacket packet = DiscoveryPacketAdapter.CreateSetRequest(2, 3);
+                    DiscoveryPacket packet = DiscoveryPacketAdapter.CreateSetRequest((int)DiscoveryPacket.OPERATION.OP_SET, 3);
                     packet.setPayload(payLoad);
                     packet.setDSession(d.DSession);
                     server.SendUnicast(d.Address, packet);
@@ -518,9 +518,9 @@ namespace SkyLocatorTool
 
                         JavaScriptSerializer serializer = new JavaScriptSerializer();
                         String jsonConfig = serializer.Serialize(availableConfig);
-                        // This uses the same CreateSetRequest(2, 3) arguments as Send_Click; what
+                        // This uses the same CreateSetRequest(OP_SET, 3) arguments as Send_Click; what
                         // the reset means is carried only in the JSON payload.
-                        DiscoveryPacket packet = DiscoveryPacketAdapter.CreateSetRequest(2, 3);
+                        DiscoveryPacket packet = DiscoveryPacketAdapter.CreateSetRequest((int)DiscoveryPacket.OPERATION.OP_SET, 3);
                         packet.setDSession(d.DSession);
                         packet.setPayload(jsonConfig);
                         this.server.SendUnicast(d.Address, packet);

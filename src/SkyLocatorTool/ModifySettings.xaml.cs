@@ -146,7 +146,7 @@ namespace SkyLocatorTool
                     var ser = new System.Web.Script.Serialization.JavaScriptSerializer();
                     string payloadStr = ser.Serialize(packetJson);
 
-                    DiscoveryPacket packet = DiscoveryPacketAdapter.CreateSetRequest(2, 2);
+                    DiscoveryPacket packet = DiscoveryPacketAdapter.CreateSetRequest((int)DiscoveryPacket.OPERATION.OP_SET, 2);
                     packet.setPayload(payloadStr);
                     packet.setDSession(device.DSession);
                     server.SendUnicast(device.Address, packet);

@@ -63,7 +63,7 @@ namespace SkyLocatorTool
                     String serJsoin = ser.Serialize(authPacket);
                     // A reboot goes out as OP_REBOOT, a reset as the set request of type 3, with
                     // the payload sent as JSON text.
-                    DiscoveryPacket request = rform ? DiscoveryPacketAdapter.CreateSetRequest(2, 3) : DiscoveryPacketAdapter.CreateSetRequest((int)DiscoveryPacket.OPERATION.OP_REBOOT, (int)DiscoveryPayload.DiscoveryType.Discovery);
+                    DiscoveryPacket request = rform ? DiscoveryPacketAdapter.CreateSetRequest((int)DiscoveryPacket.OPERATION.OP_SET, 3) : DiscoveryPacketAdapter.CreateSetRequest((int)DiscoveryPacket.OPERATION.OP_REBOOT, (int)DiscoveryPayload.DiscoveryType.Discovery);
                     // The device's own DSession is copied onto the request so the request carries
                     // the session this device was found with.
                     request.setDSession(device.DSession);

@@ -36,7 +36,7 @@ namespace SkyLocatorTool
                 validateVO.Validate = validate.Text.Trim();
                 validateVO.ReqNum = "2";
                 packet.ConfigData = validateVO;
-                DiscoveryPacket request = DiscoveryPacketAdapter.CreateSetRequest(2, 3);
+                DiscoveryPacket request = DiscoveryPacketAdapter.CreateSetRequest((int)DiscoveryPacket.OPERATION.OP_SET, 3);
                 request.setDSession(device.DSession);
                 request.setPayload(new JavaScriptSerializer().Serialize(packet));
                 server.SendUnicast(device.Address, request);

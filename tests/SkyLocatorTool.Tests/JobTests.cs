@@ -57,7 +57,7 @@ namespace SkyLocatorTool.Tests
                 // As ModifySettings.OnClickApply builds it.
                 IPConfig config = new IPConfig { NewAddress = "127.0.0.9", Gateway = "127.0.0.1", Mask = "255.0.0.0", SysName = "roof" };
                 BasePacket body = new BasePacket { Auth = new UserAuth { UserName = "admin", Password = "secret", ErrorCode = "" }, ConfigData = config };
-                DiscoveryPacket packet = DiscoveryPacketAdapter.CreateSetRequest(2, 2);
+                DiscoveryPacket packet = DiscoveryPacketAdapter.CreateSetRequest((int)DiscoveryPacket.OPERATION.OP_SET, 2);
                 packet.setPayload(DevicePeer.Json.Serialize(body));
                 packet.setDSession(new byte[] { 7, 8 });
                 server.SendUnicast("127.0.0.2", packet);
@@ -106,7 +106,7 @@ namespace SkyLocatorTool.Tests
                 DiscoveryServer server = peer.StartServer(received);
                 // As MainWindow.OnResetClick builds it.
                 BasePacket body = new BasePacket { Auth = new UserAuth(), ConfigData = new ValidateVO { Validate = "", ReqNum = "1" } };
-                DiscoveryPacket packet = DiscoveryPacketAdapter.CreateSetRequest(2, 3);
+                DiscoveryPacket packet = DiscoveryPacketAdapter.CreateSetRequest((int)DiscoveryPacket.OPERATION.OP_SET, 3);
                 packet.setDSession(new byte[] { 7, 8 });
                 packet.setPayload(DevicePeer.Json.Serialize(body));
                 server.SendUnicast("127.0.0.2", packet);

@@ -28,7 +28,7 @@ namespace SkyLocatorTool.Tests
             {
                 DiscoveryServer server = peer.StartServer(new BlockingCollection<BasePacket>());
                 // As MainWindow.Send_Click sends it.
-                DiscoveryPacket packet = DiscoveryPacketAdapter.CreateSetRequest(2, 3);
+                DiscoveryPacket packet = DiscoveryPacketAdapter.CreateSetRequest((int)DiscoveryPacket.OPERATION.OP_SET, 3);
                 packet.setPayload(new byte[0]);
                 packet.setDSession(new byte[] { 7, 8 });
                 server.SendUnicast("127.0.0.2", packet);
