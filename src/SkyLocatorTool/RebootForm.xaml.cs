@@ -13,22 +13,20 @@ namespace SkyLocatorTool
     {
         private DiscoveryServer server;
         private Device device;
-        private bool rform;
-        public RebootForm(DiscoveryServer server, Device dev, bool v)
+        private bool resetMode;
+        public RebootForm(DiscoveryServer server, Device dev, bool resetMode)
         {
             InitializeComponent();
             this.server = server;
             this.device = dev;
-            this.rform = v;
+            this.resetMode = resetMode;
 
         }
-        //Start RebootForm Code        
-
         public void OnClickReboot(object sender, EventArgs e)
         {
             // Nothing is read or sent unless the user confirms; choosing No leaves the dialog open
-            // with its fields unchanged. In reset mode (rform) the device is reset, not rebooted.
-            string action = rform ? "Reset" : "Reboot";
+            // with its fields unchanged. In reset mode the device is reset, not rebooted.
+            string action = resetMode ? "Reset" : "Reboot";
             WinForms.DialogResult r = WinForms.MessageBox.Show(action + " " + device.Address, action, WinForms.MessageBoxButtons.YesNo, WinForms.MessageBoxIcon.Question);
 
             if (r == WinForms.DialogResult.Yes)
@@ -50,7 +48,7 @@ namespace SkyLocatorTool
                     loginData.ErrorCode = "";
                     BasePacket authPacket = new BasePacket();
                     authPacket.Auth = loginData;
-                    if (rform)
+                    if (resetMode)
                     {
                         ValidateVO validateVO = new ValidateVO();
                         validateVO.Validate = "";
@@ -60,14 +58,14 @@ namespace SkyLocatorTool
                     JavaScriptSerializer ser = new JavaScriptSerializer();
                     // The credentials travel as the JSON form of BasePacket: Auth, and in reset
                     // mode the first reset step as ConfigData.
-                    String serJsoin = ser.Serialize(authPacket);
+                    String serJson = ser.Serialize(authPacket);
                     // A reboot goes out as OP_REBOOT, a reset as the set request of type 3, with
                     // the payload sent as JSON text.
-                    DiscoveryPacket request = rform ? DiscoveryPacketAdapter.CreateSetRequest((int)DiscoveryPacket.OPERATION.OP_SET, 3) : DiscoveryPacketAdapter.CreateSetRequest((int)DiscoveryPacket.OPERATION.OP_REBOOT, (int)DiscoveryPayload.DiscoveryType.Discovery);
+                    DiscoveryPacket request = resetMode ? DiscoveryPacketAdapter.CreateSetRequest((int)DiscoveryPacket.OPERATION.OP_SET, 3) : DiscoveryPacketAdapter.CreateSetRequest((int)DiscoveryPacket.OPERATION.OP_REBOOT, (int)DiscoveryPayload.DiscoveryType.Discovery);
                     // The device's own DSession is copied onto the request so the request carries
                     // the session this device was found with.
                     request.setDSession(device.DSession);
-                    request.setPayload(serJsoin);
+                    request.setPayload(serJson);
                     // The request goes only to this device's address, not to the whole network.
                     server.SendUnicast(device.Address, request);
                 }
@@ -76,10 +74,6 @@ namespace SkyLocatorTool
 
             }
         }
-
-
-        //End RebootForm Code
-
 
         private void DraggableArea_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
         {
