@@ -18,7 +18,7 @@ namespace SkyLocatorTool
         {
             byte[] iv = new byte[AES_IV_SZ];
             byte[] key = new byte[AES_KEYLEN];
-            byte[] data00 = new byte[AES_IV_SZ + Encoding.UTF8.GetByteCount(password) + SALT_SIZE];
+            byte[] data = new byte[AES_IV_SZ + Encoding.UTF8.GetByteCount(password) + SALT_SIZE];
             int data_len = 0;
             byte[] saved_digest = new byte[64];
             int key_left = AES_KEYLEN;
@@ -37,20 +37,20 @@ namespace SkyLocatorTool
 
                 if (nrounds != 0)
                 {
-                    Array.Copy(saved_digest, 0, data00, data_len, md_len);
+                    Array.Copy(saved_digest, 0, data, data_len, md_len);
                     data_len += md_len;
                 }
 
                 nrounds++;
 
-                Array.Copy(passwdData, 0, data00, data_len, passwordLen);
+                Array.Copy(passwdData, 0, data, data_len, passwordLen);
                 data_len += passwordLen;
 
-                Array.Copy(salt, 0, data00, data_len, SALT_SIZE);
+                Array.Copy(salt, 0, data, data_len, SALT_SIZE);
                 data_len += SALT_SIZE;
 
                 byte[] dataIn = new byte[data_len];
-                Array.Copy(data00, 0, dataIn, 0, data_len);
+                Array.Copy(data, 0, dataIn, 0, data_len);
 
                 byte[] dataOut = md5.ComputeHash(dataIn);
                 Array.Copy(dataOut, 0, saved_digest, 0, dataOut.Length);
@@ -185,20 +185,20 @@ namespace SkyLocatorTool
             int dataOffset = AES_IV_SZ;
             using (decryptor)
             using (decryptorTransform)
-            using (MemoryStream ms2 = new MemoryStream(encryptedData, dataOffset, encryptedData.Length - dataOffset))
+            using (MemoryStream msDecrypt = new MemoryStream(encryptedData, dataOffset, encryptedData.Length - dataOffset))
             {
-                using (CryptoStream decryptedCryptoStream2 = new CryptoStream(ms2, decryptorTransform, CryptoStreamMode.Read))
+                using (CryptoStream csDecrypt = new CryptoStream(msDecrypt, decryptorTransform, CryptoStreamMode.Read))
                 {
-                    byte[] bufTest = new byte[encryptedData.Length];
-                    int decryptTestBytes = 0;
+                    byte[] buffer = new byte[encryptedData.Length];
+                    int decryptedBytes = 0;
                     int readBytes;
-                    while ((readBytes = decryptedCryptoStream2.Read(bufTest, decryptTestBytes, bufTest.Length - decryptTestBytes)) > 0)
+                    while ((readBytes = csDecrypt.Read(buffer, decryptedBytes, buffer.Length - decryptedBytes)) > 0)
                     {
-                        decryptTestBytes += readBytes;
+                        decryptedBytes += readBytes;
                     }
 
-                    byte[] bufOrg = new byte[decryptTestBytes];
-                    Array.Copy(bufTest, 0, bufOrg, 0, decryptTestBytes);
+                    byte[] bufOrg = new byte[decryptedBytes];
+                    Array.Copy(buffer, 0, bufOrg, 0, decryptedBytes);
 
                     Console.WriteLine("----------------- DECRYPTION -----------------");
                     Console.WriteLine(Convert.ToBase64String(encryptedData));
