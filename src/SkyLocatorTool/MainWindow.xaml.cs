@@ -79,14 +79,14 @@ namespace SkyLocatorTool
                 nodata.Visibility = Visibility.Hidden;
                 exportImg.Visibility = Visibility.Visible;
                 nodataexportedImg.Visibility = Visibility.Hidden;
-                icon5.Background = darkBlueColor;
+                exportIcon.Background = darkBlueColor;
             }
             else
             {
                 nodata.Visibility = Visibility.Visible;
                 exportImg.Visibility = Visibility.Hidden;
                 nodataexportedImg.Visibility = Visibility.Visible;
-                icon5.Background = blueColor;
+                exportIcon.Background = blueColor;
             }
         }
         /// <summary>
@@ -715,10 +715,10 @@ namespace SkyLocatorTool
                 rebootUnselectedImg.Visibility = Visibility.Hidden;
                 resetUnselectedImg.Visibility = Visibility.Hidden;
                 openWebUnselectedImg.Visibility = Visibility.Hidden;
-                icon1.Background = darkBlueColor;
-                icon2.Background = darkBlueColor;
-                icon3.Background = darkBlueColor;
-                icon4.Background = darkBlueColor;
+                modifyIcon.Background = darkBlueColor;
+                rebootIcon.Background = darkBlueColor;
+                resetIcon.Background = darkBlueColor;
+                openWebIcon.Background = darkBlueColor;
 
             }
             else
@@ -731,12 +731,12 @@ namespace SkyLocatorTool
                 rebootUnselectedImg.Visibility = Visibility.Visible;
                 resetUnselectedImg.Visibility = Visibility.Visible;
                 openWebUnselectedImg.Visibility = Visibility.Visible;
-                icon1.Background = blueColor;
-                icon2.Background = blueColor;
-                icon3.Background = blueColor;
-                icon4.Background = blueColor;
+                modifyIcon.Background = blueColor;
+                rebootIcon.Background = blueColor;
+                resetIcon.Background = blueColor;
+                openWebIcon.Background = blueColor;
             }
-            icon5.Background = darkBlueColor;
+            exportIcon.Background = darkBlueColor;
 
         }
 
