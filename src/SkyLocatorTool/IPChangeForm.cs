@@ -276,7 +276,7 @@ namespace SkyLocatorTool
             this.ipLabel.Font = new System.Drawing.Font("Segoe UI", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point);
             this.ipLabel.ForeColor = System.Drawing.Color.Black;
             this.ipLabel.Location = new System.Drawing.Point(20, 130);
-            this.ipLabel.Name = "labelSysName";
+            this.ipLabel.Name = "ipLabel";
             this.ipLabel.Size = new System.Drawing.Size(90, 18);
             this.ipLabel.TabIndex = 7;
             this.ipLabel.Text = "IP Address";
@@ -300,7 +300,7 @@ namespace SkyLocatorTool
             this.maskLabel.Font = new System.Drawing.Font("Segoe UI", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point);
             this.maskLabel.ForeColor = System.Drawing.Color.Black;
             this.maskLabel.Location = new System.Drawing.Point(20, 170);
-            this.maskLabel.Name = "labelSysName";
+            this.maskLabel.Name = "maskLabel";
             this.maskLabel.Size = new System.Drawing.Size(90, 18);
             this.maskLabel.TabIndex = 9;
             this.maskLabel.Text = "Subnet Mask";
@@ -324,7 +324,7 @@ namespace SkyLocatorTool
             this.gwLabel.Font = new System.Drawing.Font("Segoe UI", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point);
             this.gwLabel.ForeColor = System.Drawing.Color.Black;
             this.gwLabel.Location = new System.Drawing.Point(20, 210);
-            this.gwLabel.Name = "labelSysName";
+            this.gwLabel.Name = "gwLabel";
             this.gwLabel.Size = new System.Drawing.Size(90, 18);
             this.gwLabel.TabIndex = 10;
             this.gwLabel.Text = "Gateway";
@@ -334,7 +334,7 @@ namespace SkyLocatorTool
             this.gateway.AutoSize = true;
             this.gateway.Font = new System.Drawing.Font("Segoe UI", 10F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point);
             this.gateway.Location = new System.Drawing.Point(140, 210);
-            this.gateway.Name = "mask";
+            this.gateway.Name = "gateway";
             this.gateway.Size = new System.Drawing.Size(184, 24);
             this.gateway.TabIndex = 11;
             this.gateway.Paint += (sender, e) =>
