@@ -72,21 +72,21 @@ namespace SkyLocatorTool
         /// </summary>
         private void HideNoData(bool enable)
         {
-            SolidColorBrush darkBlueColor = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#E2F0FC"));
-            SolidColorBrush blueColor = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#EEEEEE"));
+            SolidColorBrush lightBlueColor = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#E2F0FC"));
+            SolidColorBrush greyColor = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#EEEEEE"));
             if (enable)
             {
                 nodata.Visibility = Visibility.Hidden;
                 exportImg.Visibility = Visibility.Visible;
                 nodataexportedImg.Visibility = Visibility.Hidden;
-                exportIcon.Background = darkBlueColor;
+                exportIcon.Background = lightBlueColor;
             }
             else
             {
                 nodata.Visibility = Visibility.Visible;
                 exportImg.Visibility = Visibility.Hidden;
                 nodataexportedImg.Visibility = Visibility.Visible;
-                exportIcon.Background = blueColor;
+                exportIcon.Background = greyColor;
             }
         }
         /// <summary>
@@ -507,17 +507,17 @@ namespace SkyLocatorTool
                 else {
                     if (System.Windows.Forms.MessageBox.Show("Reset " + d.Address, "Reset", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question) == System.Windows.Forms.DialogResult.Yes)
                     {
-                        BasePacket availableConfig = new BasePacket();
+                        BasePacket resetRequest = new BasePacket();
                         UserAuth userObj = new UserAuth();
-                        availableConfig.Auth = userObj;
+                        resetRequest.Auth = userObj;
                         ValidateVO validateVO = new ValidateVO();
                         validateVO.Validate = "";
                         validateVO.ReqNum = "1";
-                        availableConfig.ConfigData = validateVO;
+                        resetRequest.ConfigData = validateVO;
 
 
                         JavaScriptSerializer serializer = new JavaScriptSerializer();
-                        String jsonConfig = serializer.Serialize(availableConfig);
+                        String jsonConfig = serializer.Serialize(resetRequest);
                         // This uses the same CreateSetRequest(OP_SET, 3) arguments as Send_Click; what
                         // the reset means is carried only in the JSON payload.
                         DiscoveryPacket packet = DiscoveryPacketAdapter.CreateSetRequest((int)DiscoveryPacket.OPERATION.OP_SET, 3);
@@ -702,8 +702,8 @@ namespace SkyLocatorTool
         /// </summary>
         private void devicelist_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            SolidColorBrush darkBlueColor = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#E2F0FC"));
-            SolidColorBrush blueColor = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#EEEEEE"));
+            SolidColorBrush lightBlueColor = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#E2F0FC"));
+            SolidColorBrush greyColor = new SolidColorBrush((Color)ColorConverter.ConvertFromString("#EEEEEE"));
 
             if (devicelist.SelectedItem != null) //if item not equals null
             {
@@ -715,10 +715,10 @@ namespace SkyLocatorTool
                 rebootUnselectedImg.Visibility = Visibility.Hidden;
                 resetUnselectedImg.Visibility = Visibility.Hidden;
                 openWebUnselectedImg.Visibility = Visibility.Hidden;
-                modifyIcon.Background = darkBlueColor;
-                rebootIcon.Background = darkBlueColor;
-                resetIcon.Background = darkBlueColor;
-                openWebIcon.Background = darkBlueColor;
+                modifyIcon.Background = lightBlueColor;
+                rebootIcon.Background = lightBlueColor;
+                resetIcon.Background = lightBlueColor;
+                openWebIcon.Background = lightBlueColor;
 
             }
             else
@@ -731,12 +731,12 @@ namespace SkyLocatorTool
                 rebootUnselectedImg.Visibility = Visibility.Visible;
                 resetUnselectedImg.Visibility = Visibility.Visible;
                 openWebUnselectedImg.Visibility = Visibility.Visible;
-                modifyIcon.Background = blueColor;
-                rebootIcon.Background = blueColor;
-                resetIcon.Background = blueColor;
-                openWebIcon.Background = blueColor;
+                modifyIcon.Background = greyColor;
+                rebootIcon.Background = greyColor;
+                resetIcon.Background = greyColor;
+                openWebIcon.Background = greyColor;
             }
-            exportIcon.Background = darkBlueColor;
+            exportIcon.Background = lightBlueColor;
 
         }
 
