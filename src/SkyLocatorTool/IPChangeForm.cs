@@ -57,13 +57,13 @@ namespace SkyLocatorTool
                 return false;
             }
 
-            string[] ipAddresses = ipString.Split('.');
-            if (ipAddresses.Length != 4)
+            string[] octets = ipString.Split('.');
+            if (octets.Length != 4)
             {
                 return false;
             }
 
-            return System.Linq.Enumerable.All(ipAddresses, r => byte.TryParse(r, out byte tempForParsing));
+            return System.Linq.Enumerable.All(octets, r => byte.TryParse(r, out byte tempForParsing));
         }
 
         private bool ValidateSysName(string sysname)

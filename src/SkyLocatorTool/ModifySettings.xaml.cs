@@ -34,15 +34,15 @@ namespace SkyLocatorTool
                 return false;
             }
 
-            string[] splitValues = ipString.Split('.');
-            if (splitValues.Length != 4)
+            string[] octets = ipString.Split('.');
+            if (octets.Length != 4)
             {
                 return false;
             }
 
             byte tempForParsing;
 
-            return splitValues.All(r => byte.TryParse(r, out tempForParsing));
+            return octets.All(r => byte.TryParse(r, out tempForParsing));
         }
 
         private bool ValidateSysName(string sysname)
