@@ -92,9 +92,7 @@ namespace SkyLocatorTool
         {
             // Username/Password
             string pwd = password.Text.Trim();
-            int pwdLength = pwd.Length;
             string user = userName.Text.Trim();
-            int userLength = user.Length;
 
             // IP addresses.
             string newIpAddress = ipAddress.Text.Trim();
@@ -107,7 +105,7 @@ namespace SkyLocatorTool
             // System name
             bool sysValid = ValidateSysName(sysName.Text.Trim());
 
-            if ((pwdLength != 0 && userLength != 0) & sysValid & ipValid & gwValid & maskValid)
+            if ((pwd.Length != 0 && user.Length != 0) & sysValid & ipValid & gwValid & maskValid)
             {
                 if (MessageBox.Show("Apply changes to device?", "Modify", MessageBoxButtons.YesNo) == DialogResult.Yes)
                 {

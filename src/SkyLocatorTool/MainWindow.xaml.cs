@@ -508,8 +508,7 @@ namespace SkyLocatorTool
                     if (System.Windows.Forms.MessageBox.Show("Reset " + d.Address, "Reset", System.Windows.Forms.MessageBoxButtons.YesNo, System.Windows.Forms.MessageBoxIcon.Question) == System.Windows.Forms.DialogResult.Yes)
                     {
                         BasePacket resetRequest = new BasePacket();
-                        UserAuth userObj = new UserAuth();
-                        resetRequest.Auth = userObj;
+                        resetRequest.Auth = new UserAuth();
                         ValidateVO validateVO = new ValidateVO();
                         validateVO.Validate = "";
                         validateVO.ReqNum = "1";

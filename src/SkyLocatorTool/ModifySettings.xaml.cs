@@ -111,9 +111,7 @@ namespace SkyLocatorTool
         private void OnClickApply(object sender, System.EventArgs e)
         {
             string strPassword = password.Password.Trim();
-            int passwordLen = strPassword.Length;
             string strUsername = userName.Text.Trim();
-            int userNameLen = strUsername.Length;
 
             string strIp = ipAddress.Text.Trim();
             string strGateway = gateway.Text.Trim();
@@ -124,7 +122,7 @@ namespace SkyLocatorTool
             bool maskValid = ValidateIPv4(strMask);
             bool sysNameValid = ValidateSysName(sysName.Text.Trim());
 
-            if (passwordLen > 0 && userNameLen > 0 && sysNameValid && ipValid && gatewayValid && maskValid)
+            if (strPassword.Length > 0 && strUsername.Length > 0 && sysNameValid && ipValid && gatewayValid && maskValid)
             {
                 if (System.Windows.Forms.MessageBox.Show("Apply changes to device?", "Modify", System.Windows.Forms.MessageBoxButtons.YesNo) == System.Windows.Forms.DialogResult.Yes)
                 {

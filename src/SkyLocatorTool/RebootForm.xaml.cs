@@ -32,14 +32,12 @@ namespace SkyLocatorTool
             if (r == WinForms.DialogResult.Yes)
             {
                 string pass =passwd.Password.Trim();
-                int plen = pass.Length;
                 string name = usrname.Text.Trim();
-                int nlen = name.Length;
 
                 // Both values are trimmed first, so whitespace-only input counts as empty. This
                 // matches the IsNullOrWhiteSpace rule that enables Apply, so the warning is a
                 // second guard.
-                if (plen != 0 && nlen != 0)
+                if (pass.Length != 0 && name.Length != 0)
                 {
 
                     UserAuth loginData = new UserAuth();
